@@ -147,8 +147,8 @@ public class Movement : MonoBehaviour
             // Clamps the height so that pull-in or physics cannot lift the character off the
             // ground.
             if (transform.position.y > 1){
-                Vector3 penguinHeight = new Vector3(transform.position.x, 0.98f, transform.position.z);
-                transform.position = penguinHeight;
+                Vector3 groundedPosition = new Vector3(transform.position.x, 0.98f, transform.position.z);
+                transform.position = groundedPosition;
             }
             
             if (speedBuffed == true){
