@@ -96,7 +96,7 @@ public class Movement : MonoBehaviour
         maxUnderWearNr = 2;
         underWearNr = 0;
         maxDieValue = 100f;
-        dieValue = 100f;
+        dieValue = maxDieValue;
         wallCrash = false;
         standardWallCrashDuration = 2f;
         wallCrashDuration = standardWallCrashDuration;
